@@ -27,6 +27,7 @@ public static class fgAudio {
 		{
 			_muteSound = value;
 			fgStorage.settings.Set("_muteSound", _muteSound, true);
+			SetMute(AudioUnit.TYPE.SOUND, _muteSound);
 		}
 	}
 
@@ -41,6 +42,7 @@ public static class fgAudio {
 		{
 			_muteMusic = value;
 			fgStorage.settings.Set("_muteMusic", _muteMusic, true);
+			SetMute(AudioUnit.TYPE.MUSIC, _muteMusic);
 		}
 	}
 
@@ -163,6 +165,8 @@ public static class fgAudio {
 		AudioUnit mAudioUnit = mGO.AddComponent<AudioUnit>();
 		mAudioUnit.id = pID;
 		mAudioUnit.audioSource = mAudioSource;
+		mAudioUnit.type = pType;
+		mAudioUnit.SetMute(pType == AudioUnit.TYPE.MUSIC ? muteMusic : muteSound);
 		mAudioUnit.onRemove += new AudioUnit.OnRemove(OnAudioRemoved);
 		
 		_list.Add(pID,mAudioUnit);
@@ -210,6 +214,15 @@ public static class fgAudio {
 			return true;
 		}
 		return false;
+	}
+	
+	private static void SetMute(AudioUnit.TYPE pType, bool pMute)
+	{
+		foreach (AudioUnit mAudioUnit in _list.Values)
+		{
+			if (mAudioUnit.type == pType)
+				mAudioUnit.SetMute(pMute);
+		}
 	}
 	
 	public static bool IsMusicPlaying()

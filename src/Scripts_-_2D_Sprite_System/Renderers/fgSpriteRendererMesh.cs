@@ -105,7 +105,7 @@ public static class fgSpriteRendererMesh
         }
 
         // If we're using original center, position mesh on top of image
-        if (pSpriteMesh.SpriteAnchor == fgSpriteMesh.Anchor.OriginalCenter)
+        if (pSpriteMesh.SpriteAnchor == fgSpriteMesh.Anchor.FromTexture)
         {
             tX = (pSpriteMesh.SpriteGroup.textureData[pSprite].cropRect.x);
             tY = (pSpriteMesh.SpriteGroup.textureData[pSprite].cropRect.y);

@@ -23,6 +23,20 @@ public class fgSpriteGroup : MonoBehaviour
 
     public event System.Action          OnRebuiltAtlas;
 
+    public void RebuildAtlas()
+    {
+        atlas = new Texture2D(1, 1);
+        uvRectangles = atlas.PackTextures(textures, padding);
+        textureData = new TextureData[textures.Length];
+        for (int i = 0; i < textures.Length; ++i)
+        {
+            textureData[i] = new TextureData();
+            textureData[i].cropRect = new Rect(0, 0, textures[i].width, textures[i].height);
+        }
+        material.mainTexture = atlas;
+        SignalAtlasRebuilt();
+    }
+
     public void SignalAtlasRebuilt()
     { 
         if (OnRebuiltAtlas != null)

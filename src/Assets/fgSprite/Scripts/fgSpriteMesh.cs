@@ -23,6 +23,7 @@ public class fgSpriteMesh : fgSpriteBase
 	public enum RenderType
 	{
 		Mesh,
+		Skinned,
 	}
 
 	[System.Serializable]
@@ -259,6 +260,7 @@ public class fgSpriteMesh : fgSpriteBase
         switch (settings.renderType)
 		{
 		    case RenderType.Mesh:       fgSpriteRendererMesh.Render(this, pSprite, _mesh, renderer, pMeshColor); break;
+		    case RenderType.Skinned:    fgSpriteRendererSkinned.Render(this, pSprite, GetComponent<MeshFilter>(), renderer, pMeshColor); _mesh = GetComponent<MeshFilter>().sharedMesh; break;
 		}
 
 		int spriteWidth = (int)SpriteGroup.textureData[pSprite].cropRect.width;
