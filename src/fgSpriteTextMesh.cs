@@ -316,6 +316,9 @@ public class fgSpriteTextMesh : fgSpriteBase
 						mLines.Add(mWords[x]);
 					break;
 				}
+				
+				// Begin the next line with the word that did not fit
+				x--;
 			}
 		}
 		return mLines;

@@ -347,7 +347,7 @@ public class fgSpriteBase : MonoBehaviour
 
     public bool IsScreenPositionOverButton(Vector2 pScreenPosition)
     {
-        if (SpriteCamera != null && collider != null && TypeOfButton != ButtonType.None)
+        if (SpriteCamera != null && TypeOfButton != ButtonType.None)
         {
             Collider[] colliders = GetComponentsInChildren<Collider>();
             if (colliders.Length == 0)
