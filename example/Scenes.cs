@@ -65,7 +65,7 @@ public static class Scenes
         {
             _font = new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Assets", "Fonts", "Placeholder.fnt")));
             _fontMaterial = new Material();
-            _fontMaterial.mainTexture = Blank(256, 128);
+            _fontMaterial.mainTexture = Blank(256, 256);
         }
         GameObject go = Make(name, position, typeof(fgSpriteTextMesh));
         fgSpriteTextMesh mesh = go.GetComponent<fgSpriteTextMesh>();

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum PlayMode { StopSameLayer, StopAll }
+    public enum PlayMode { StopAll }
 
     [Serializable]
     public class AnimationState

@@ -50,7 +50,6 @@ namespace UnityEngine
             components.Add(transform);
             Runtime.objects.Add(this);
         }
-        public GameObject() : this("New Game Object") { }
 
         public GameObject gameObject { get { return this; } }
         public bool activeInHierarchy { get { return activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }

@@ -45,7 +45,6 @@ namespace UnityEngine
         public GameObject gameObject;
         public ContactPoint[] contacts;
         public Transform transform { get { return gameObject.transform; } }
-        public Collider collider { get { return gameObject.collider; } }
     }
 
     public struct RaycastHit

@@ -133,7 +133,7 @@ namespace UnityEngine
                 if (b.started && !b.destroyed && b.gameObject.activeInHierarchy) Send(b, message);
         }
 
-        public static void SendMessage(GameObject go, string message, params object[] args)
+        internal static void SendMessage(GameObject go, string message, params object[] args)
         {
             foreach (Component c in go.components.ToArray())
                 if (c is MonoBehaviour && !c.destroyed) Send((MonoBehaviour)c, message, args);
@@ -322,7 +322,6 @@ namespace UnityEngine
             _buttons = new HashSet<string>(held);
         }
 
-        public static bool GetMouseButton(int button) { return button == 0 && _mouse; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && _mouse && !_mouseWas; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && !_mouse && _mouseWas; }
         public static bool GetButton(string name) { return _buttons.Contains(name); }
