@@ -39,10 +39,9 @@ public static class Scenes
 
     static Camera MainCamera(Vector3 position, params Type[] components)
     {
-        GameObject go = Make("Main Camera", position, typeof(Camera));
+        GameObject go = Make("Main Camera", position, [typeof(Camera), .. components]);
         go.tag = "MainCamera";
         go.GetComponent<Camera>().isOrthoGraphic = true;
-        foreach (Type t in components) go.AddComponent(t);
         return go.GetComponent<Camera>();
     }
 
@@ -51,13 +50,18 @@ public static class Scenes
 
     static GameObject Sound(string name, float seconds, params Type[] components)
     {
-        GameObject go = Make(name, Vector3.zero, typeof(AudioSource));
+        GameObject go = Make(name, Vector3.zero, [typeof(AudioSource), .. components]);
         go.audio.clip = Clip(name, seconds);
-        foreach (Type t in components) go.AddComponent(t);
         return Active(go);
     }
 
-    static GameObject Music() { return Sound("bgm", 120, typeof(MusicBehaviour)); }
+    // Unity plays a scene's music source when the scene starts
+    static GameObject Music()
+    {
+        GameObject go = Sound("bgm", 120, typeof(MusicBehaviour));
+        go.audio.Play();
+        return go;
+    }
 
     static fgSpriteTextMesh Text(string name, string text, Vector3 position, params Type[] components)
     {
@@ -67,32 +71,29 @@ public static class Scenes
             _fontMaterial = new Material();
             _fontMaterial.mainTexture = Blank(256, 256);
         }
-        GameObject go = Make(name, position, typeof(fgSpriteTextMesh));
+        GameObject go = Make(name, position, [typeof(fgSpriteTextMesh), .. components]);
         fgSpriteTextMesh mesh = go.GetComponent<fgSpriteTextMesh>();
         mesh.settings.text = text;
         mesh.settings.bmFontTxt = _font;
         mesh.settings.fontMaterial = _fontMaterial;
         mesh.settings.anchor = fgSpriteTextMesh.TextMeshAnchor.Middle;
         mesh.settings.alignment = fgSpriteTextMesh.TextMeshAlignment.Center;
-        foreach (Type t in components) go.AddComponent(t);
         return mesh;
     }
 
     static GameObject Box(string name, Vector3 position, Vector3 size, params Type[] components)
     {
-        GameObject go = Make(name, position, typeof(BoxCollider));
+        GameObject go = Make(name, position, [typeof(BoxCollider), .. components]);
         ((BoxCollider)go.collider).size = size;
-        foreach (Type t in components) go.AddComponent(t);
         return go;
     }
 
     static GameObject Quad(string name, Vector3 position, Color color, params Type[] components)
     {
-        GameObject go = Make(name, position, typeof(MeshRenderer));
+        GameObject go = Make(name, position, [typeof(MeshRenderer), .. components]);
         Material material = new Material();
         material.color = color;
         go.renderer.material = material;
-        foreach (Type t in components) go.AddComponent(t);
         return go;
     }
 
@@ -104,7 +105,7 @@ public static class Scenes
     static void TitleScreen()
     {
         Active(MainCamera(new Vector3(0, 0, -10)).gameObject);
-        Music().audio.Play();
+        Music();
         Active(Text("HighScore", "HIGH SCORE", new Vector3(0, 2, 0), typeof(HighScoreInit)).gameObject);
         foreach (fgSpriteTextMesh button in new[] { Text("Start", "START", new Vector3(0, -1, 0), typeof(StartGameButtonBehaviour)), Text("Exit", "EXIT", new Vector3(0, -2.5f, 0), typeof(ExitButtonBehaviour)) })
         {

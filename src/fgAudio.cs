@@ -61,7 +61,7 @@ public static class fgAudio {
 	{
 		if (IsSoundPlaying(MUSIC_ID))
 		{
-			StopMusic();
+			OnAudioRemoved(MUSIC_ID);
 		}
 		Play(MUSIC_ID, pClip, Vector3.zero, null, AudioUnit.TYPE.MUSIC);
 	}

@@ -8,7 +8,7 @@ public class AudioTests
     {
         Play.Start("AudioExample");
         Assert.Contains("sound single volume 1.00", Play.Do("button Play single AudioClip", "frames 1", "show"));
-        Assert.DoesNotContain("sound single", Play.Do("frames 110", "show"));
+        Assert.DoesNotContain("_Audio_", Play.Do("frames 110", "show"));
         Assert.Matches("sound random[123] volume", Play.Do("button Play random AudioClip from list", "frames 1", "show"));
         string shown = Play.Do("button Play Music", "frames 2", "show");
         Assert.Contains("sound music volume 1.00", shown);
@@ -55,5 +55,10 @@ public class AudioTests
         Assert.False(fgAudio.muteSound);
         fgAudio.PlayMusic(clip);
         Assert.Equal(0f, GameObject.Find("_music_").audio.volume);
+        AudioClip next = AudioClip.Create("next", 44100, 1, 44100, false);
+        Play.Do("frames 1");
+        fgAudio.PlayMusic(next);
+        Play.Do("frames 1");
+        Assert.Same(next, Assert.Single(GameObject.Find("_Audio_").GetComponentsInChildren<AudioSource>()).clip);
     }
 }

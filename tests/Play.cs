@@ -8,13 +8,17 @@ using UnityEngine;
 
 public static class Play
 {
-    static Play() { Scenes.Register(); }
+    static Play()
+    {
+        Scenes.Register();
+        PlayerPrefs.path = Path.Combine(Path.GetTempPath(), "Program.tests.PlayerPrefs.json");
+    }
 
     // A new run of the program: an empty PlayerPrefs file, unless the last run's is kept
     public static void Start(string scene, bool keepPrefs = false)
     {
         Runtime.Reset();
-        if (!keepPrefs) PlayerPrefs.path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
+        if (!keepPrefs) File.WriteAllText(PlayerPrefs.path, "{}");
         foreach (Type t in typeof(fgStorage).Assembly.GetTypes())
         {
             foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))

@@ -161,11 +161,13 @@ public class SpriteTests
 
         Assert.True(button.IsScreenPositionOverButton(new Vector2(400, 300)));
         Assert.False(button.IsTouchOverButton(new Touch { position = new Vector2(400, 100) }));
+        TextWriter standardError = Console.Error;
         StringWriter errors = new StringWriter();
         Console.SetError(errors);
         label.SpriteCamera = Camera.main;
         label.TypeOfButton = fgSpriteBase.ButtonType.Tap;
         Assert.False(label.IsMouseOverButton());
+        Console.SetError(standardError);
         Assert.Contains("button (Label) has no collider", errors.ToString());
     }
 

@@ -1,3 +1,4 @@
+using System;
 using Xunit;
 
 public class StatsTests
@@ -15,6 +16,10 @@ public class StatsTests
         Assert.Contains("label Total jumps: 3", shown);
         Assert.Contains("label Total playtime: 00:02", shown);
         Assert.Contains("label Total jumps: 0", Play.Do("button Clear stats", "frames 2", "show"));
+        Play.Start("StatsExample", true);
+        shown = Play.Do("frames 1", "show");
+        Assert.Contains("label Total jumps: " + Environment.NewLine, shown);
+        Assert.Contains("label Total playtime: " + Environment.NewLine, shown);
     }
 
     [Fact]

@@ -12,6 +12,8 @@ public class StorageTests
         Assert.Contains("text area hello world", Play.Do("frames 1", "show"));
         Assert.Contains("button Get saved string: Nothing to load!", Play.Do("button Clear storage", "frames 1", "button Get saved string:", "frames 2", "show"));
         Assert.Contains("text area Change me!", Play.Do("show"));
+        Play.Start("StorageExample", true);
+        Assert.Contains("text area Change me!", Play.Do("frames 1", "show"));
     }
 
     [Fact]

@@ -18,7 +18,6 @@ namespace UnityEngine
             return aNull || bNull ? aNull && bNull : ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public static implicit operator bool(Object o) { return o != null; }
         public override bool Equals(object o) { return o is Object ? this == (Object)o : base.Equals(o); }
         public override int GetHashCode() { return base.GetHashCode(); }
 
@@ -111,7 +110,6 @@ namespace UnityEngine
         public Rigidbody rigidbody { get { return gameObject.rigidbody; } }
         public Animation animation { get { return gameObject.animation; } }
         public AudioSource audio { get { return gameObject.audio; } }
-        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
         public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
         public T GetComponentInChildren<T>() where T : Component { return gameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() where T : Component { return gameObject.GetComponentsInChildren<T>(); }

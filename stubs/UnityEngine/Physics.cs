@@ -29,9 +29,8 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public float mass = 1;
         public bool isKinematic;
-        public void AddForce(Vector3 force) { velocity += force * 0.02f / mass; }
+        public void AddForce(Vector3 force) { velocity += force * 0.02f; }
         public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
     }
 

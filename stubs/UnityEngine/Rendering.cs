@@ -71,11 +71,11 @@ namespace UnityEngine
         public Material(Material source) { name = source.name; color = source.color; mainTexture = source.mainTexture; }
     }
 
-    public class Texture : Object
+    public abstract class Texture : Object
     {
         public FilterMode filterMode = FilterMode.Bilinear;
-        public virtual int width { get { return 0; } }
-        public virtual int height { get { return 0; } }
+        public abstract int width { get; }
+        public abstract int height { get; }
     }
 
     public class Texture2D : Texture
