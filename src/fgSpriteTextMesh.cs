@@ -412,7 +412,7 @@ public class fgSpriteTextMesh : fgSpriteBase
                 mChar.xoffset = FindValue(data,"xoffset");
                 mChar.yoffset = FindValue(data,"yoffset");
                 mChar.xadvance = FindValue(data,"xadvance");
-                mChar.Setup(_textureSize);
+                mChar.Setup(_textureSize, _lineHeight);
                 settings.characters.Add(System.Char.ConvertFromUtf32(mChar.id),mChar);
             }
             else if(data[0] == "kerning")
@@ -521,7 +521,7 @@ public class fgSpriteTextMesh : fgSpriteBase
 		public List<int> triangles = new List<int>();
 		public List<Vector2> uvs = new List<Vector2>();
 		
-		public void Setup(Vector2 pTextureSize)
+		public void Setup(Vector2 pTextureSize, float pLineHeight)
 		{
 			
 			float x1 = xoffset;
@@ -529,7 +529,7 @@ public class fgSpriteTextMesh : fgSpriteBase
 
 			float y1 = -yoffset;
 			float y2 = -(yoffset+height);
-			float yoff = Mathf.Abs(y2);
+			float yoff = pLineHeight;
 			
 			vertices.Add(new Vector3(x1, y1+yoff));
 			vertices.Add(new Vector3(x1, y2+yoff));

@@ -63,6 +63,7 @@ public static class fgStats {
 		public float last;
 		public bool isRecord = false;
 		public bool hasViewedLast = false;
+		public bool hasLast = false;
 		
 		public string BestToString()
 		{
@@ -99,6 +100,7 @@ public static class fgStats {
 			best = 0;
 			last = 0;
 			isRecord = false;
+			hasLast = false;
 		}
 	}
 	
@@ -127,6 +129,7 @@ public static class fgStats {
 	public static void Set(string pID, float pValue, TYPE pType, SORT pSort)
 	{
 		Load();
+		bool mHasBest = fgStorage.statistics.Has(pID);
 		Add(pID, pType, pSort, 0);
 		
 		StatsUnit mStat = GetStatsUnit(pID);
@@ -136,6 +139,7 @@ public static class fgStats {
 			mStat.last = 0;
 			mStat.isRecord = false;
 			mStat.hasViewedLast = false;
+			mStat.hasLast = false;
 		}
 				
 		float mBestBeforeChanged = mStat.best;
@@ -151,10 +155,11 @@ public static class fgStats {
 			mStat.last = Mathf.Max(mStat.last, pValue);
 			break;
 		case SORT.MIN:
-			mStat.best = Mathf.Min(mStat.best, pValue);
-			mStat.last = Mathf.Min(mStat.last, pValue);
+			mStat.best = mHasBest ? Mathf.Min(mStat.best, pValue) : pValue;
+			mStat.last = mStat.hasLast ? Mathf.Min(mStat.last, pValue) : pValue;
 			break;
 		}
+		mStat.hasLast = true;
 		
 		if (mBestBeforeChanged != mStat.best)
 		{

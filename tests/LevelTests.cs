@@ -86,7 +86,7 @@ public class LevelTests
         Object.Destroy(GameObject.Find("Banana"));
         Play.Do("frames 20", "mouse 750 300", "down", "frames 11");
         Assert.True(Player.animation.IsPlaying("aim"));
-        Assert.InRange(Time.timeScale, 0.4f, 0.6f);
+        Assert.Equal(0.5f, Time.timeScale);
         Assert.Equal(Time.timeScale, GameObject.Find("shoot").audio.pitch);
         Assert.True(GameObject.Find("Pointer").renderer.sharedMaterial.color.a > 0.3f);
         Assert.InRange(GameObject.Find("Pointer").transform.position.x - Camera.main.transform.position.x, 5.7f, 5.9f);
@@ -97,6 +97,8 @@ public class LevelTests
         FramesUntil(() => enemy.animation.IsPlaying("die"));
         Assert.Equal(20, PointsContainerBehaviour.Points);
         Assert.Same(enemy.transform.Find("Curve"), GameObject.Find("Spear(Clone)").transform.parent);
+        Play.Do("frames 20");
+        Assert.Equal(1f, Time.timeScale);
     }
 
     [Fact]

@@ -60,6 +60,12 @@ public class SpriteTests
         group.RebuildAtlas();
         Assert.Equal(new Vector3(0.52f, 0.42f, 0.02f), Vertices(mesh)[2]);
         Assert.Equal(new Vector3(0.32f, 0.32f, 0.1f), box.size);
+
+        fgSpriteGroup other = ((GameObject)GameObject.Instantiate(group.gameObject)).GetComponent<fgSpriteGroup>();
+        mesh.SpriteGroup = other;
+        other.textures[4] = new Texture2D(8, 8);
+        other.RebuildAtlas();
+        Assert.Equal(new Vector3(0.16f, 0.16f, 0.1f), box.size);
     }
 
     [Fact]
@@ -97,15 +103,15 @@ public class SpriteTests
         fgSpriteTextMesh text = Play.Get<fgSpriteTextMesh>("Label");
         text.transform.parent = null;
         text.Text = "AB";
-        Assert.Equal(new Vector3(-0.21f, 0.12f, 0), Vertices(text)[0]);
-        Assert.Equal(new Vector3(0.21f, -0.16f, 0), Vertices(text)[6]);
+        Assert.Equal(new Vector3(-0.21f, 0.14f, 0), Vertices(text)[0]);
+        Assert.Equal(new Vector3(0.21f, -0.14f, 0), Vertices(text)[6]);
         text.Alignment = fgSpriteTextMesh.TextMeshAlignment.Right;
         text.Anchor = fgSpriteTextMesh.TextMeshAnchor.Top;
-        Assert.Equal(new Vector3(-0.43f, -0.04f, 0), Vertices(text)[0]);
+        Assert.Equal(new Vector3(-0.43f, -0.02f, 0), Vertices(text)[0]);
         text.Alignment = fgSpriteTextMesh.TextMeshAlignment.Left;
         text.Anchor = fgSpriteTextMesh.TextMeshAnchor.Bottom;
         text.Size = 2;
-        Assert.Equal(new Vector3(0.02f, 0.56f, 0), Vertices(text)[0]);
+        Assert.Equal(new Vector3(0.02f, 0.6f, 0), Vertices(text)[0]);
 
         text.Size = 1;
         text.MaxWidth = 0.5f;
@@ -113,17 +119,21 @@ public class SpriteTests
         text.Text = "AB CD EF";
         Vector3[] vertices = Vertices(text);
         Assert.Equal(24, vertices.Length);
-        Assert.Equal(new Vector3(0.01f, 1.08f, 0), vertices[0]);
-        Assert.Equal(new Vector3(0.01f, 0.68f, 0), vertices[8]);
-        Assert.Equal(new Vector3(0.01f, 0.28f, 0), vertices[16]);
+        Assert.Equal(new Vector3(0.01f, 1.1f, 0), vertices[0]);
+        Assert.Equal(new Vector3(0.01f, 0.7f, 0), vertices[8]);
+        Assert.Equal(new Vector3(0.01f, 0.3f, 0), vertices[16]);
         text.MaxWidth = 1.2f;
-        Assert.Equal(new Vector3(0.57f, 0.68f, 0), Vertices(text)[12]);
+        Assert.Equal(new Vector3(0.57f, 0.7f, 0), Vertices(text)[12]);
 
         text.Colors = new[] { Color.black, Color.white };
         Color[] colors = text.GetComponent<MeshFilter>().sharedMesh.colors;
         Assert.Equal(new[] { Color.black, Color.white, Color.white, Color.black }, new[] { colors[0], colors[1], colors[2], colors[3] });
         text.AutoCreateCollider = true;
         Assert.Equal(new Vector3(0.98f, 0.68f, 0.1f), ((BoxCollider)text.collider).size);
+
+        text.BmFontTxt = new TextAsset("common lineHeight=32 scaleW=256 scaleH=256\nchar id=65 width=20 height=20 yoffset=2\nchar id=103 width=20 height=20 yoffset=12");
+        text.Text = "Ag";
+        Assert.Equal(Vertices(text)[0].y - 0.1f, Vertices(text)[4].y, 4);
     }
 
     [Fact]

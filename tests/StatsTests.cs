@@ -34,6 +34,11 @@ public class StatsTests
         Assert.Equal("3", fgStats.GetLast("max"));
 
         fgStats.Set("min", 4, fgStats.TYPE.FLOAT, fgStats.SORT.MIN);
+        fgStats.Set("min", 6, fgStats.TYPE.FLOAT, fgStats.SORT.MIN);
+        Assert.Equal("4", fgStats.GetBest("min"));
+        Assert.Equal("4", fgStats.GetLast("min"));
+        fgStats.Set("min", 7, fgStats.TYPE.FLOAT, fgStats.SORT.MIN);
+        Assert.Equal("7", fgStats.GetLast("min"));
         fgStats.Set("min", -2.5f, fgStats.TYPE.FLOAT, fgStats.SORT.MIN);
         Assert.Equal("-2.5", fgStats.GetBest("min"));
         Assert.True(fgStats.IsRecord("min"));
@@ -43,5 +48,13 @@ public class StatsTests
         Assert.Equal("12:05", fgStats.GetBest("time"));
         Assert.Equal("", fgStats.GetBest("none"));
         Assert.Equal(new[] { "max", "min", "time" }, fgStats.GetAll());
+
+        Play.Start("StatsExample", true);
+        fgStats.Set("min", 9, fgStats.TYPE.FLOAT, fgStats.SORT.MIN);
+        Assert.Equal("-2.5", fgStats.GetBest("min"));
+        Assert.Equal("9", fgStats.GetLast("min"));
+        fgStats.Reset();
+        fgStats.Set("min", 8, fgStats.TYPE.FLOAT, fgStats.SORT.MIN);
+        Assert.Equal("8", fgStats.GetBest("min"));
     }
 }

@@ -78,6 +78,7 @@ public class PlayerBehaviour : MonoBehaviour {
 	}
 	
 	void triggerDying() {
+		if(!alive) return;
         PointsContainerBehaviour.Lives -= 1;
 
         if (PointsContainerBehaviour.Lives <= 0)
@@ -191,7 +192,7 @@ public class PlayerBehaviour : MonoBehaviour {
 		if(Time.timeScale != gameRateTo)
 		{
 			GameObject.Find("Pointer").renderer.material.color = new Color(1, 1, 1, 1-Time.timeScale);
-			Time.timeScale += Mathf.Sign(gameRateTo - Time.timeScale) * 0.05f;
+			Time.timeScale = Mathf.MoveTowards(Time.timeScale, gameRateTo, 0.05f);
 			GameObject.Find("hit").audio.pitch = Time.timeScale;
 			GameObject.Find("bgm").audio.pitch = Time.timeScale;
 			GameObject.Find("jump").audio.pitch = Time.timeScale;

@@ -64,7 +64,10 @@ public class fgSpriteMesh : fgSpriteBase
         {
             if (settings.spriteGroup != value)
             {
+                OnDisable();
                 settings.spriteGroup = value;
+                if (gameObject.activeInHierarchy)
+                    OnEnable();
                 UpdateMesh();
             }
         }
