@@ -10,7 +10,7 @@ public static class fgSpriteRendererMesh
     static Color[] colors = new Color[4];
     public static void Render(fgSpriteMesh pSpriteMesh, int pSprite, Mesh pMesh, Renderer pRenderer, Color pMeshColor)
     {
-        float tSize = pSpriteMesh.Size * .01f;
+        float tSize = pSpriteMesh.Size * fgSpriteBase.SizeMod;
 
         // Resolution of the current image
         int tWidth = (int)pSpriteMesh.SpriteGroup.textureData[pSprite].cropRect.width;

@@ -5,7 +5,7 @@ public static class fgSpriteRendererSkinned
     // Skinned Mesh rendering
     public static void Render(fgSpriteMesh pSpriteMesh, int pSprite, MeshFilter pMeshFilter, Renderer pRenderer, Color pMeshColor)
     {
-        float tSize = pSpriteMesh.Size * .01f;
+        float tSize = pSpriteMesh.Size * fgSpriteBase.SizeMod;
 
         // Resolution of the current image
         int tWidth = (int)pSpriteMesh.SpriteGroup.textureData[pSprite].cropRect.width;
