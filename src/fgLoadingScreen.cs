@@ -52,7 +52,7 @@ public class fgLoadingScreen : MonoBehaviour
 	{
 		if (desiredScreenHeight <= 0)
 			return 1f;
-		return (float)Screen.height/(float)desiredScreenHeight;
+		return (float)Screen.height/desiredScreenHeight;
 	}
 	
 	private Texture2D GetEmptyTexture()

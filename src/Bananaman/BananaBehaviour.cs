@@ -30,7 +30,7 @@ public class BananaBehaviour : MonoBehaviour {
 			if(pickedUpTime < 100){
 				pickedUpTime++;
 				transform.Rotate (0,50,0);
-				transform.Translate(0,(float)0.1f,0);
+				transform.Translate(0,0.1f,0);
 			}
 			else{
 				//Destroy object

@@ -14,12 +14,12 @@ public class CameraBehaviour : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		
-		var playerPos = GameObject.Find ("Player").transform.transform.position;
+		var playerPos = GameObject.Find ("Player").transform.position;
 		
 		transform.position = new Vector3 (playerPos.x + 3, transform.position.y, transform.position.z);
 		
 		//If change scene
-		if(transform.position.x > (float)limit){
+		if(transform.position.x > limit){
 			Application.LoadLevel(nextScene);
 			
 			PointsContainerBehaviour.Points += PointsContainerBehaviour.Lives * 1000;
